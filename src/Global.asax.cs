@@ -70,11 +70,13 @@ namespace rscwa2
 		***************************************************************************/
 		protected void Session_Start(object sender, System.EventArgs e) {
 			// Slots are reused in a cycle: the counter runs 1 to 99 and then wraps to 1, so slot 0
-			// is never filled and the 100th session overwrites the object of the 1st. The
-			// increment is not synchronized between concurrent session starts.
-			if (++nThread > 99)
-				nThread = 1;
-			acts[nThread] = new Action();
+			// is never filled and the 100th session overwrites the object of the 1st. Concurrent
+			// session starts take their slots one at a time under the lock.
+			lock (acts) {
+				if (++nThread > 99)
+					nThread = 1;
+				acts[nThread] = new Action();
+			}
 		}
 
 		/***************************************************************************
@@ -147,13 +149,14 @@ namespace rscwa2
 		public static Object GetRegistry(string name) {
 			
 			Object objValue = null;
+			RegistryKey rk = Registry.LocalMachine;
+			RegistryKey kd = null;
 			try {
-				RegistryKey rk = Registry.LocalMachine;
 				rk = rk.OpenSubKey (strRegKey);
 				// "Data" is special: it returns a subkey's values as name/value pairs instead of a
 				// single value.
 				if (name.Equals("Data")) {
-					RegistryKey kd = rk.OpenSubKey (name);
+					kd = rk.OpenSubKey (name);
 					string[] vals = kd.GetValueNames();
 					// Names and values are packed alternately into one flat array, so a key with 3
 					// values gives a 6-element array: name0, value0, name1, value1, name2, value2.
@@ -174,6 +177,13 @@ namespace rscwa2
 				// A missing key or value, or a failed cast, ends here and returns null, so callers
 				// must test for null.
 				Action.TOLOG("\t WA GetRegistry: e1="+e1);
+			}
+			finally {
+				// Both keys are closed on every path, so no call leaves a registry handle open.
+				if (kd != null)
+					kd.Close();
+				if (rk != null)
+					rk.Close();
 			}
 			return objValue;
 		}
